@@ -46,7 +46,7 @@ namespace TormeVia.SDK
                 config.AddTarget("file", logfile);
                 config.LoggingRules.Add(new LoggingRule("*", NLog.LogLevel.Error, logfile));
                 NLog.LogManager.Configuration = config;
-
+                ConfigLog = false;
             }
             catch { }
         }
