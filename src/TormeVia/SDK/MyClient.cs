@@ -19,7 +19,7 @@ namespace TormeVia.SDK
 
         //Define event
         public OnInCommingDataDelegate OnInCommingData;
-        public event MyEventHandler ConnectStatus;
+        public MyEventHandler ConnectStatus;
         public event MyEventHandler ServerStatus;
 
         //Define buffer
@@ -39,6 +39,7 @@ namespace TormeVia.SDK
         {
             IpAddress = pIpAddress;
             Port = pPort;
+            _timer.Elapsed += _timer_Elapsed;
         }
 
         private void _timer_Elapsed(object sender, ElapsedEventArgs e)
@@ -135,7 +136,7 @@ namespace TormeVia.SDK
         {
 
             _client.BeginSend(bytesToSend, 0, bytesToSend.Length, SocketFlags.Partial,
-                            new AsyncCallback(SendData), _client);
+                            new AsyncCallback(SendData), _client).AsyncWaitHandle.WaitOne(_client.SendTimeout);
         }
 
         public void SendData(string dataToSend)

@@ -279,7 +279,7 @@ namespace TormeVia.SDK
                     }
                 }
                 var timer = new Stopwatch();
-                client.ConnectStatus += (success) =>
+                client.ConnectStatus = (success) =>
                 {
                     if (!success)
                     {
