@@ -1,7 +1,7 @@
 // Stand-in for the SANCY PACS/RIS server, a host these machines lack. It listens on 127.0.0.1, reads
 // MLLP frames (0x0B ... 0x1C 0x0D) on each connection, prints each HL7 message it receives and answers it
 // with an MLLP-framed ACK built from that message: MSH-9 ACK^<its trigger event>, MSH-12 its version,
-// MSA|AA|<its MSH-10>. Run: mono PacsServer.exe [port] (default 2575).
+// MSA|AA|<its MSH-10> (AckCode sets another MSA-1). Run: mono PacsServer.exe [port] (default 2575).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,9 @@ namespace Stubs
         public List<string> Received { get; } = new List<string>();
 
         public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
+
+        /// <summary>MSA-1 of each answer: AA accepts the message; AE or AR answer as a PACS that refuses it.</summary>
+        public string AckCode { get; set; } = "AA";
 
         public PacsServer(int port)
         {
@@ -100,13 +103,13 @@ namespace Stubs
             client.Close();
         }
 
-        private static string Ack(string message)
+        private string Ack(string message)
         {
             string[] msh = (message.Split('\r', '\n').FirstOrDefault(s => s.StartsWith("MSH|")) ?? "MSH|").Split('|');
             Func<int, string> field = n => n - 1 < msh.Length ? msh[n - 1] : "";
             string[] type = field(9).Split('^');
             return "MSH|^~\\&|" + field(5) + "|" + field(6) + "|" + field(3) + "|" + field(4) + "|" + DateTime.Now.ToString("yyyyMMddHHmmss")
-                + "||ACK^" + (type.Length > 1 ? type[1] : "") + "|" + field(10) + "|P|" + field(12) + "\rMSA|AA|" + field(10) + "\r";
+                + "||ACK^" + (type.Length > 1 ? type[1] : "") + "|" + field(10) + "|P|" + field(12) + "\rMSA|" + AckCode + "|" + field(10) + "\r";
         }
     }
 }

@@ -78,6 +78,7 @@ namespace TormeVia.Tests
             Assert.Equal("0909000111", Field(message, "PID", 13));
             Assert.Equal("BS01^^Trần Thị Bình", Field(message, "ORC", 12));
             Assert.Equal("Y", Field(message, "OBR", 5));
+            Assert.Equal("BS01^^Trần Thị Bình^^^^BS", Field(message, "OBR", 16));
             Assert.Equal("US", Field(message, "OBR", 24));
             Assert.Equal("^K35-Viêm ruột thừa", Field(message, "OBR", 31));
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Stubs;
 using TormeVia.SDK;
@@ -47,6 +48,13 @@ namespace TormeVia.Tests
         {
             HL7PACS order = CreateRequestTests.Order();
             order.idChiDinh = idChiDinh;
+            return order;
+        }
+
+        private static HL7PACS WithoutPatientId()
+        {
+            HL7PACS order = Order(8);
+            order.idBenhNhan = "";
             return order;
         }
 
@@ -127,6 +135,7 @@ namespace TormeVia.Tests
         {
             Assert.True(SendSANCY.SendCancelOrderToSancy(Order(5), Host, pacs.Port).Success);
             Assert.True(SendSANCY.SendCancelOrderToSancy(Order(6), Connected()).Success);
+            Assert.False(SendSANCY.SendCancelOrderToSancy(WithoutPatientId(), Connected()).Success);
             Assert.Equal(new[] { "CA SC 5", "CA SC 6" }, Received(2));
         }
 
@@ -134,7 +143,41 @@ namespace TormeVia.Tests
         public void SendDiscontinuedOrderToSancy_SendsScWithStatusDC()
         {
             Assert.True(SendSANCY.SendDiscontinuedOrderToSancy(Order(7), Host, pacs.Port).Success);
+            Assert.False(SendSANCY.SendDiscontinuedOrderToSancy(WithoutPatientId(), Host, pacs.Port).Success);
             Assert.Equal(new[] { "SC DC 7" }, Received(1));
+        }
+
+        [Fact]
+        public void OrdersRejectedByThePacs_FailAndAreNotConfirmed()
+        {
+            pacs.AckCode = "AR";
+
+            Assert.False(new SendSANCY().SendOrderToSancy(Order(9), Host, pacs.Port).Success);
+            Assert.False(SendSANCY.SendOrderToSancy(Order(10), Connected()).Success);
+            Assert.False(SendSANCY.Send(Connected(), "MSH|^~\\&|HIS||PACS||20240105||ADT^A08|42|P|2.4\r").Success);
+            Assert.Equal(new[] { "NW SC 9", "NW SC 10", "  " }, Received(3));
+        }
+
+        [Fact]
+        public void MyClient_HandsOnEveryChunkTheServerSends()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var received = new List<string>();
+            var client = new MyClient(Host, ((IPEndPoint)listener.LocalEndpoint).Port);
+            client.ConnectStatus = success => { };
+            client.OnInCommingData = data => { lock (received) received.Add(data); };
+            client.StartConnect();
+            using (Socket server = listener.AcceptSocket())
+            {
+                server.Send(Encoding.UTF8.GetBytes("first"));
+                Thread.Sleep(300);
+                server.Send(Encoding.UTF8.GetBytes("second"));
+                Thread.Sleep(300);
+                Assert.Equal(new[] { "first", "second" }, received);
+            }
+            client.Disconnect();
+            listener.Stop();
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace TormeVia.SDK
 {
@@ -66,11 +67,11 @@ namespace TormeVia.SDK
 
                 string receivedData = Encoding.UTF8.GetString(answer.ToArray());
                 Logging.Trace(string.Format("Message from PACS '{0}': {1}", HostReceive, receivedData));
-                if (receivedData.ToUpper().Contains("ACK"))
+                if (receivedData.ToUpper().Contains("ACK") && !Regex.IsMatch(receivedData, @"MSA\|[AC][ER]"))
                 {
                     return true;
                 }
-                _lastError = "No ACK from PACS '" + HostReceive + "': " + receivedData;
+                _lastError = "No ACK accepting the message from PACS '" + HostReceive + "': " + receivedData;
                 return false;
             }
             catch (Exception ex)

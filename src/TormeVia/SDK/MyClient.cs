@@ -64,7 +64,7 @@ namespace TormeVia.SDK
             try
             {
                 _client.EndConnect(iar);
-                _client.BeginReceive(_data, 0, Size, SocketFlags.Partial,
+                _client.BeginReceive(_data, 0, Size, SocketFlags.None,
                              new AsyncCallback(ReceiveData), _client);
                 ConnectStatus(true);
             }
@@ -82,7 +82,9 @@ namespace TormeVia.SDK
                 _client = (Socket)iar.AsyncState;
                 int recv = _client.EndReceive(iar);
                 string receivedData = Encoding.UTF8.GetString(_data, 0, recv);
-                OnInCommingData.BeginInvoke(receivedData, new AsyncCallback(ReceiveData), _client);
+                OnInCommingData.BeginInvoke(receivedData, null, null);
+                if (recv > 0)
+                    _client.BeginReceive(_data, 0, Size, SocketFlags.None, new AsyncCallback(ReceiveData), _client);
             }
             catch (Exception ex)
             {
@@ -97,9 +99,6 @@ namespace TormeVia.SDK
                 //Get Socket from AsyncState
                 Socket remote = (Socket)iar.AsyncState;
                 int sent = remote.EndSend(iar);
-                //Begin waiting for data
-                remote.BeginReceive(_data, 0, Size, SocketFlags.Partial,
-                                    new AsyncCallback(ReceiveData), remote);
             }
             catch (Exception ex)
             {
@@ -135,7 +134,7 @@ namespace TormeVia.SDK
         private void SendData(byte[] bytesToSend)
         {
 
-            _client.BeginSend(bytesToSend, 0, bytesToSend.Length, SocketFlags.Partial,
+            _client.BeginSend(bytesToSend, 0, bytesToSend.Length, SocketFlags.None,
                             new AsyncCallback(SendData), _client).AsyncWaitHandle.WaitOne(_client.SendTimeout);
         }
 

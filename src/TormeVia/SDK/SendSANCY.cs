@@ -6,6 +6,7 @@ using NHapi.Model.V24.Message;
 using NHapi.Model.V24.Segment;
 using System;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace TormeVia.SDK
@@ -299,15 +300,16 @@ namespace TormeVia.SDK
                     try
                     {
                         Logging.Trace(string.Format("Message from PACS with messageID:'{0}: {1}'", messageid, data));
+                        bool accepted = !Regex.IsMatch(data, @"MSA\|[AC][ER]");
                         if (!string.IsNullOrWhiteSpace(data)
                                             && data.ToUpper().Contains("ACK"))
                         {
-                            if (!string.IsNullOrWhiteSpace(hl7MessageConfirm))
+                            if (accepted && !string.IsNullOrWhiteSpace(hl7MessageConfirm))
                             {
                                 client.SendData(hl7MessageConfirm);
                                 Logging.Trace(string.Format("Send Confirm HL7 Message:\r\n{0}", hl7MessageConfirm));
                             }
-                            isConfirm = true;
+                            isConfirm = accepted;
                             _isSending = false;
 
                         }
@@ -583,6 +585,11 @@ namespace TormeVia.SDK
                             output.Error = new Exception("Không thể gởi dữ liệu sang server PACS");
                         }
                     }
+                    else
+                    {
+                        output.Success = false;
+                        output.Error = new Exception("message is null");
+                    }
                 }
                 else
                 {
@@ -623,6 +630,11 @@ namespace TormeVia.SDK
                             output.Success = false;
                             output.Error = new Exception("Không thể gởi dữ liệu sang server PACS");
                         }
+                    }
+                    else
+                    {
+                        output.Success = false;
+                        output.Error = new Exception("message is null");
                     }
                 }
                 else
@@ -764,8 +776,8 @@ namespace TormeVia.SDK
                     messageV24.GetORDER().ORDER_DETAIL.OBR.PriorityOBR.Value = _hl7PACS.doUuTien == DoUuTien.S ? "Y" : "N";
                     messageV24.GetORDER().ORDER_DETAIL.OBR.RequestedDateTime.TimeOfAnEvent.Value = DateTime.Now.ToString("yyyyMMddHHmm");
                     messageV24.GetORDER().ORDER_DETAIL.OBR.RelevantClinicalInfo.Value = _hl7PACS.tenVienPhiChiDinh;//TEXT
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).IDNumber.Value = _hl7PACS.hoTenBacSiChiDinh;
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).GivenName.Value = _hl7PACS.maBacSiChiDinh;
+                    messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).IDNumber.Value = _hl7PACS.maBacSiChiDinh;
+                    messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).GivenName.Value = _hl7PACS.hoTenBacSiChiDinh;
                     //Thêm bác sĩ
                     messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).DegreeEgMD.Value = "BS";
                     messageV24.GetORDER().ORDER_DETAIL.OBR.PlacerField1.Value = _hl7PACS.idChiDinh.ToString();
