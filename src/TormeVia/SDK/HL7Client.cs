@@ -67,7 +67,7 @@ namespace TormeVia.SDK
 
                 string receivedData = Encoding.UTF8.GetString(answer.ToArray());
                 Logging.Trace(string.Format("Message from PACS '{0}': {1}", HostReceive, receivedData));
-                if (receivedData.ToUpper().Contains("ACK") && !Regex.IsMatch(receivedData, @"MSA\|[AC][ER]"))
+                if (receivedData.ToUpper().Contains("ACK") && !IsRefused(receivedData))
                 {
                     return true;
                 }
@@ -80,6 +80,12 @@ namespace TormeVia.SDK
                 Logging.LogError(ex);
                 return false;
             }
+        }
+
+        //An ACK whose MSA-1 is AE, AR, CE or CR refuses the message
+        internal static bool IsRefused(string answer)
+        {
+            return Regex.IsMatch(answer, @"MSA\|[AC][ER]");
         }
 
         public string GetLastError()

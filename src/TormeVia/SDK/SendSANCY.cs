@@ -6,7 +6,6 @@ using NHapi.Model.V24.Message;
 using NHapi.Model.V24.Segment;
 using System;
 using System.Diagnostics;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace TormeVia.SDK
@@ -300,7 +299,7 @@ namespace TormeVia.SDK
                     try
                     {
                         Logging.Trace(string.Format("Message from PACS with messageID:'{0}: {1}'", messageid, data));
-                        bool accepted = !Regex.IsMatch(data, @"MSA\|[AC][ER]");
+                        bool accepted = !HL7Client.IsRefused(data);
                         if (!string.IsNullOrWhiteSpace(data)
                                             && data.ToUpper().Contains("ACK"))
                         {
