@@ -171,9 +171,9 @@ namespace TormeVia.Tests
             using (Socket server = listener.AcceptSocket())
             {
                 server.Send(Encoding.UTF8.GetBytes("first"));
-                Thread.Sleep(300);
+                SpinWait.SpinUntil(() => received.Count == 1, 5000);
                 server.Send(Encoding.UTF8.GetBytes("second"));
-                Thread.Sleep(300);
+                SpinWait.SpinUntil(() => received.Count == 2, 5000);
                 Assert.Equal(new[] { "first", "second" }, received);
             }
             client.Disconnect();

@@ -82,9 +82,21 @@ namespace TormeVia.SDK
                 _client = (Socket)iar.AsyncState;
                 int recv = _client.EndReceive(iar);
                 string receivedData = Encoding.UTF8.GetString(_data, 0, recv);
-                OnInCommingData.BeginInvoke(receivedData, null, null);
-                if (recv > 0)
-                    _client.BeginReceive(_data, 0, Size, SocketFlags.None, new AsyncCallback(ReceiveData), _client);
+                OnInCommingData.BeginInvoke(receivedData, recv > 0 ? new AsyncCallback(ReceiveNext) : null, _client);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        //Wait for the next data once the incoming data has been handled
+        private void ReceiveNext(IAsyncResult iar)
+        {
+            try
+            {
+                Socket remote = (Socket)iar.AsyncState;
+                remote.BeginReceive(_data, 0, Size, SocketFlags.None,
+                                    new AsyncCallback(ReceiveData), remote);
             }
             catch (Exception ex)
             {
