@@ -666,122 +666,122 @@ namespace TormeVia.SDK
                         i = 0;
                     }
                     var parser = new PipeParser();
-                    NHapi.Model.V231.Message.ORM_O01 messageV24 = (NHapi.Model.V231.Message.ORM_O01)parser.InstantiateMessage("ORM_O01", "2.3.1", false);
-                    IMessage messageV2 = messageV24;
+                    NHapi.Model.V231.Message.ORM_O01 messageV231 = (NHapi.Model.V231.Message.ORM_O01)parser.InstantiateMessage("ORM_O01", "2.3.1", false);
+                    IMessage messageV2 = messageV231;
 
                     //=========================> MSH -MESSAGE HEADER SEGMENT <========================= //
-                    messageV24.MSH.FieldSeparator.Value = "|";
-                    messageV24.MSH.EncodingCharacters.Value = "^~\\&";
-                    messageV24.MSH.SendingApplication.NamespaceID.Value = _hl7PACS.tenPhanMemHIS;
-                    messageV24.MSH.SendingFacility.NamespaceID.Value =  string.IsNullOrWhiteSpace(_hl7PACS.tenCoSo)? "HIS":_hl7PACS.tenCoSo ;
+                    messageV231.MSH.FieldSeparator.Value = "|";
+                    messageV231.MSH.EncodingCharacters.Value = "^~\\&";
+                    messageV231.MSH.SendingApplication.NamespaceID.Value = _hl7PACS.tenPhanMemHIS;
+                    messageV231.MSH.SendingFacility.NamespaceID.Value =  string.IsNullOrWhiteSpace(_hl7PACS.tenCoSo)? "HIS":_hl7PACS.tenCoSo ;
 
-                    messageV24.MSH.ReceivingApplication.NamespaceID.Value = _hl7PACS.tenPhanMemPACS == "" ? "PACS" : _hl7PACS.tenPhanMemPACS;
-                    messageV24.MSH.ReceivingFacility.NamespaceID.Value = "RIS";
+                    messageV231.MSH.ReceivingApplication.NamespaceID.Value = _hl7PACS.tenPhanMemPACS == "" ? "PACS" : _hl7PACS.tenPhanMemPACS;
+                    messageV231.MSH.ReceivingFacility.NamespaceID.Value = "RIS";
                     NHapi.Model.V231.Datatype.TS timestamp = new NHapi.Model.V231.Datatype.TS(messageV2);
                     timestamp.TimeOfAnEvent.SetLongDateWithSecond(DateTime.Now);
-                    messageV24.MSH.DateTimeOfMessage = timestamp;
-                    messageV24.MSH.MessageType = new NHapi.Model.V231.Datatype.MSG(messageV2);
-                    messageV24.MSH.MessageType.MessageType.Value = "ORM";
-                    messageV24.MSH.MessageType.TriggerEvent.Value = "O01";
-                    messageV24.MSH.MessageControlID.Value = DateTime.Now.ToString("yyMMdd") + (++i).ToString().PadLeft(4, '0');
-                    messageV24.MSH.ProcessingID.ProcessingID.Value = "P";
-                    messageV24.MSH.VersionID.VersionID.Value = "2.3.1";
+                    messageV231.MSH.DateTimeOfMessage = timestamp;
+                    messageV231.MSH.MessageType = new NHapi.Model.V231.Datatype.MSG(messageV2);
+                    messageV231.MSH.MessageType.MessageType.Value = "ORM";
+                    messageV231.MSH.MessageType.TriggerEvent.Value = "O01";
+                    messageV231.MSH.MessageControlID.Value = DateTime.Now.ToString("yyMMdd") + (++i).ToString().PadLeft(4, '0');
+                    messageV231.MSH.ProcessingID.ProcessingID.Value = "P";
+                    messageV231.MSH.VersionID.VersionID.Value = "2.3.1";
                     //Thêm CountryCode đất nước
-                    messageV24.MSH.CountryCode.Value = "VNM";
-                    var coment = new NHapi.Model.V231.Datatype.ID(messageV2, 0);
-                    coment.Value = "UNICODE";
-                    messageV24.MSH.CharacterSet = new NHapi.Model.V231.Datatype.ID[] { coment };
+                    messageV231.MSH.CountryCode.Value = "VNM";
+                    var characterSet = new NHapi.Model.V231.Datatype.ID(messageV2, 0);
+                    characterSet.Value = "UNICODE";
+                    messageV231.MSH.CharacterSet = new NHapi.Model.V231.Datatype.ID[] { characterSet };
 
                     //=========================> PATIENT- COMMON ORDER SEGMENT <========================= //
-                    messageV24.PATIENT.PID.SetIDPID.Value = "1";
-                    messageV24.PATIENT.PID.PatientID.ID.Value = _hl7PACS.soTheBHYT;
+                    messageV231.PATIENT.PID.SetIDPID.Value = "1";
+                    messageV231.PATIENT.PID.PatientID.ID.Value = _hl7PACS.soTheBHYT;
                     NHapi.Model.V231.Datatype.CX patientIdentifierList = new NHapi.Model.V231.Datatype.CX(messageV2);
                     patientIdentifierList.ID.Value = _hl7PACS.idBenhNhan;
-                    messageV24.PATIENT.PID.PatientIdentifierList = new NHapi.Model.V231.Datatype.CX[] { patientIdentifierList };
+                    messageV231.PATIENT.PID.PatientIdentifierList = new NHapi.Model.V231.Datatype.CX[] { patientIdentifierList };
                     NHapi.Model.V231.Datatype.CX altPatientIdentifierList = new NHapi.Model.V231.Datatype.CX(messageV2);
                     altPatientIdentifierList.ID.Value = _hl7PACS.CccdNumber;
-                    messageV24.PATIENT.PID.AlternatePatientIDPID = new NHapi.Model.V231.Datatype.CX[] { altPatientIdentifierList };
+                    messageV231.PATIENT.PID.AlternatePatientIDPID = new NHapi.Model.V231.Datatype.CX[] { altPatientIdentifierList };
                     NHapi.Model.V231.Datatype.XPN patientName = new NHapi.Model.V231.Datatype.XPN(messageV2);
                     patientName.FamilyName.Value = _hl7PACS.hoTenBenhNhan;//TEXT
-                    messageV24.PATIENT.PID.PatientName = new NHapi.Model.V231.Datatype.XPN[] { patientName };
+                    messageV231.PATIENT.PID.PatientName = new NHapi.Model.V231.Datatype.XPN[] { patientName };
                     string ngaySinh = _hl7PACS.ngaySinh;
                     if (ngaySinh.Length == 4)
                     {
                         ngaySinh = ngaySinh.PadLeft(4, '0');
                         ngaySinh = ngaySinh.Substring(0, 4) + "0101";
                     }
-                    messageV24.PATIENT.PID.DateTimeOfBirth.TimeOfAnEvent.Value = ngaySinh;
-                    messageV24.PATIENT.PID.Sex.Value = _hl7PACS.gioiTinh.ToString();
+                    messageV231.PATIENT.PID.DateTimeOfBirth.TimeOfAnEvent.Value = ngaySinh;
+                    messageV231.PATIENT.PID.Sex.Value = _hl7PACS.gioiTinh.ToString();
                     NHapi.Model.V231.Datatype.CE race = new NHapi.Model.V231.Datatype.CE(messageV2);
                     race.Identifier.Value = "Kinh";
-                    messageV24.PATIENT.PID.Race = new NHapi.Model.V231.Datatype.CE[] { race };
+                    messageV231.PATIENT.PID.Race = new NHapi.Model.V231.Datatype.CE[] { race };
                     if (!string.IsNullOrWhiteSpace(_hl7PACS.diaChiBenhNhan))
                     {
                         var patientaddress = new NHapi.Model.V231.Datatype.XAD(messageV2);
                         patientaddress.StreetAddress.Value = _hl7PACS.diaChiBenhNhan.Trim();
-                        messageV24.PATIENT.PID.PatientAddress = new NHapi.Model.V231.Datatype.XAD[] { patientaddress };
+                        messageV231.PATIENT.PID.PatientAddress = new NHapi.Model.V231.Datatype.XAD[] { patientaddress };
 
                     }
-                    var phone = messageV24.PATIENT.PID.GetPhoneNumberHome(messageV24.PATIENT.PID.PhoneNumberHomeRepetitionsUsed);
+                    var phone = messageV231.PATIENT.PID.GetPhoneNumberHome(messageV231.PATIENT.PID.PhoneNumberHomeRepetitionsUsed);
                     phone.Get9999999X99999CAnyText.Value = _hl7PACS.PhoneNumber;
-                    messageV24.PATIENT.PID.SSNNumberPatient.Value = _hl7PACS.SmartCardNumber;
+                    messageV231.PATIENT.PID.SSNNumberPatient.Value = _hl7PACS.SmartCardNumber;
 
                     //PD1
-                    messageV24.PATIENT.PD1.PublicityCode.Identifier.Value = $"{_hl7PACS.idDotVaoVien:000000000000}";
+                    messageV231.PATIENT.PD1.PublicityCode.Identifier.Value = $"{_hl7PACS.idDotVaoVien:000000000000}";
 
                     //PV1
-                    messageV24.PATIENT.PATIENT_VISIT.PV1.SetIDPV1.Value = "1";
-                    messageV24.PATIENT.PATIENT_VISIT.PV1.PatientClass.Value = _hl7PACS.loaiBenhNhan.ToString();
+                    messageV231.PATIENT.PATIENT_VISIT.PV1.SetIDPV1.Value = "1";
+                    messageV231.PATIENT.PATIENT_VISIT.PV1.PatientClass.Value = _hl7PACS.loaiBenhNhan.ToString();
 
                     //=========================> COMMON ORDER SEGMENT <========================= // 
 
                     //ORC
-                    messageV24.GetORDER().ORC.OrderControl.Value = orderControl.ToString();
-                    messageV24.GetORDER().ORC.PlacerOrderNumber.EntityIdentifier.Value = _hl7PACS.idChiDinh.ToString();
-                    messageV24.GetORDER().ORC.OrderStatus.Value = orderStatus == null ? OrderStatus.SC.ToString() : orderStatus.ToString();
-                    messageV24.GetORDER().ORC.QuantityTiming.Quantity.Quantity.Value = "1";
+                    messageV231.GetORDER().ORC.OrderControl.Value = orderControl.ToString();
+                    messageV231.GetORDER().ORC.PlacerOrderNumber.EntityIdentifier.Value = _hl7PACS.idChiDinh.ToString();
+                    messageV231.GetORDER().ORC.OrderStatus.Value = orderStatus == null ? OrderStatus.SC.ToString() : orderStatus.ToString();
+                    messageV231.GetORDER().ORC.QuantityTiming.Quantity.Quantity.Value = "1";
                     if (_hl7PACS.thoiGianChiDinh != null)
                     {
-                        messageV24.GetORDER().ORC.DateTimeOfTransaction.TimeOfAnEvent.SetLongDateWithSecond(_hl7PACS.thoiGianChiDinh.Value);
+                        messageV231.GetORDER().ORC.DateTimeOfTransaction.TimeOfAnEvent.SetLongDateWithSecond(_hl7PACS.thoiGianChiDinh.Value);
                     }
                     else
                     {
-                        messageV24.GetORDER().ORC.DateTimeOfTransaction.TimeOfAnEvent.SetLongDateWithSecond(DateTime.Now);
+                        messageV231.GetORDER().ORC.DateTimeOfTransaction.TimeOfAnEvent.SetLongDateWithSecond(DateTime.Now);
                     }
                     var refDr = new NHapi.Model.V231.Datatype.XCN(messageV2);
                     refDr.IDNumber.Value = _hl7PACS.maBacSiChiDinh;
                     refDr.GivenName.Value = _hl7PACS.hoTenBacSiChiDinh;
-                    messageV24.GetORDER().ORC.OrderingProvider = new NHapi.Model.V231.Datatype.XCN[] { refDr };
-                    messageV24.GetORDER().ORC.EnteringOrganization.Identifier.Value = _hl7PACS.tenKhoaPhong;
+                    messageV231.GetORDER().ORC.OrderingProvider = new NHapi.Model.V231.Datatype.XCN[] { refDr };
+                    messageV231.GetORDER().ORC.EnteringOrganization.Identifier.Value = _hl7PACS.tenKhoaPhong;
 
                     if (!string.IsNullOrWhiteSpace(_hl7PACS.maPhongThucHien) || !string.IsNullOrWhiteSpace(_hl7PACS.tenPhongThucHien))
                     {
-                        messageV24.GetORDER().ORC.EntererSLocation.PointOfCare.Value = _hl7PACS.maPhongThucHien;
-                        messageV24.GetORDER().ORC.EntererSLocation.Room.Value = _hl7PACS.tenPhongThucHien;
+                        messageV231.GetORDER().ORC.EntererSLocation.PointOfCare.Value = _hl7PACS.maPhongThucHien;
+                        messageV231.GetORDER().ORC.EntererSLocation.Room.Value = _hl7PACS.tenPhongThucHien;
                     }
                     // Trường EnteringDevice: ID máy ghi nhận chỉ định dịch vụ (ID thiết bị hoặc phòng máy ghi nhận chỉ định HIS tạo ra)
                     if (!string.IsNullOrWhiteSpace(_hl7PACS.EnteringDevice))
                     {
-                        messageV24.GetORDER().ORC.EnteringDevice.Identifier.Value = _hl7PACS.EnteringDevice;
+                        messageV231.GetORDER().ORC.EnteringDevice.Identifier.Value = _hl7PACS.EnteringDevice;
                     }
                     //end
 
                     //OBR
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.SetIDOBR.Value = "1";
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.PlacerOrderNumber.EntityIdentifier.Value = _hl7PACS.idChiDinh.ToString();
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.UniversalServiceID.Identifier.Value = _hl7PACS.maVienPhiChiDinh;
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.SetIDOBR.Value = "1";
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.PlacerOrderNumber.EntityIdentifier.Value = _hl7PACS.idChiDinh.ToString();
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.UniversalServiceID.Identifier.Value = _hl7PACS.maVienPhiChiDinh;
                     //Tên dịch vụ
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.UniversalServiceID.Text.Value = _hl7PACS.tenVienPhiChiDinh;
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.PriorityOBR.Value = _hl7PACS.doUuTien == DoUuTien.S ? "Y" : "N";
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.RequestedDateTime.TimeOfAnEvent.Value = DateTime.Now.ToString("yyyyMMddHHmm");
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.RelevantClinicalInfo.Value = _hl7PACS.tenVienPhiChiDinh;//TEXT
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).IDNumber.Value = _hl7PACS.maBacSiChiDinh;
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).GivenName.Value = _hl7PACS.hoTenBacSiChiDinh;
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.UniversalServiceID.Text.Value = _hl7PACS.tenVienPhiChiDinh;
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.PriorityOBR.Value = _hl7PACS.doUuTien == DoUuTien.S ? "Y" : "N";
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.RequestedDateTime.TimeOfAnEvent.Value = DateTime.Now.ToString("yyyyMMddHHmm");
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.RelevantClinicalInfo.Value = _hl7PACS.tenVienPhiChiDinh;//TEXT
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).IDNumber.Value = _hl7PACS.maBacSiChiDinh;
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).GivenName.Value = _hl7PACS.hoTenBacSiChiDinh;
                     //Thêm bác sĩ
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).DegreeEgMD.Value = "BS";
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.PlacerField1.Value = _hl7PACS.idChiDinh.ToString();
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).DegreeEgMD.Value = "BS";
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.PlacerField1.Value = _hl7PACS.idChiDinh.ToString();
                     //Mã khoa phòng chuyển sang 
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.FillerField1.Value = _hl7PACS.maKhoaPhong;
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.FillerField1.Value = _hl7PACS.maKhoaPhong;
                     string supValue = _hl7PACS.modality;
 
                     //+ Trường DiagnosticServSectID: định danh loại thiết bị/ giao thức thực hiện dịch vụ (NM/CT/MR/US… hoặc mapping Service ID tuỳ đặc thù quy trình của bệnh viện)
@@ -809,17 +809,17 @@ namespace TormeVia.SDK
                     }
 
                     //end
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.DiagnosticServSectID.Value = supValue;
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.ResultStatus.Value = "F";//fix là F
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.DiagnosticServSectID.Value = supValue;
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.ResultStatus.Value = "F";//fix là F
                     var quantityTiming = new NHapi.Model.V231.Datatype.TQ(messageV2);
                     quantityTiming.Quantity.Quantity.Value = "1";
                     quantityTiming.StartDateTime.TimeOfAnEvent.Value = DateTime.Now.ToString("yyyyMMddHHmm");
                     quantityTiming.Priority.Value = "N";//fix là N
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.QuantityTiming = new NHapi.Model.V231.Datatype.TQ[] { quantityTiming };
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.QuantityTiming = new NHapi.Model.V231.Datatype.TQ[] { quantityTiming };
                     NHapi.Model.V231.Datatype.CE reasonForStudy = new NHapi.Model.V231.Datatype.CE(messageV2);
                     reasonForStudy.Text.Value = (_hl7PACS.maChanDoan + "-" + _hl7PACS.chanDoan).Trim('-');
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.ReasonForStudy = new NHapi.Model.V231.Datatype.CE[] { reasonForStudy };
-                    string message = messageV24.ToString().Trim('\r') + '\r';
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.ReasonForStudy = new NHapi.Model.V231.Datatype.CE[] { reasonForStudy };
+                    string message = messageV231.ToString().Trim('\r') + '\r';
                     message = message.Replace("\r", Environment.NewLine);
                     try
                     {
