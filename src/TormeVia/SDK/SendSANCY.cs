@@ -201,36 +201,36 @@ namespace TormeVia.SDK
                     messageV24.GetORDER().ORDER_DETAIL.OBR.GetOrderingProvider(0).GivenName.Value = (chuLot.Trim() + " " + ten.Trim()).Trim();
                     messageV24.GetORDER().ORDER_DETAIL.OBR.PlacerField1.Value = _hl7PACS.idChiDinh.ToString();
                     messageV24.GetORDER().ORDER_DETAIL.OBR.PlacerField2.Value = _hl7PACS.maVienPhiChiDinh;
-                    string supValue = _hl7PACS.modality;
+                    string modality = _hl7PACS.modality;
 
                     //+ Trường DiagnosticServSectID: định danh loại thiết bị/ giao thức thực hiện dịch vụ (NM/CT/MR/US… hoặc mapping Service ID tuỳ đặc thù quy trình của bệnh viện)
-                    if (string.IsNullOrWhiteSpace(supValue))
+                    if (string.IsNullOrWhiteSpace(modality))
                     {
                         if (_hl7PACS.tenVienPhiChiDinh.ToLower().Contains("siêu âm"))
                         {
-                            supValue = "US";
+                            modality = "US";
                         }
                         else
                         if (_hl7PACS.tenVienPhiChiDinh.ToUpper().Contains("MRI"))
                         {
-                            supValue = "MR";
+                            modality = "MR";
                         }
                         else
                         if (_hl7PACS.tenVienPhiChiDinh.ToLower().Contains("x quang"))
                         {
-                            supValue = "DX";
+                            modality = "DX";
                         }
                         else
                         if (_hl7PACS.tenVienPhiChiDinh.ToLower().Contains("ct scan"))
                         {
-                            supValue = "CT";
+                            modality = "CT";
                         }
                     }
 
                     //end
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.DiagnosticServSectID.Value = supValue;
+                    messageV24.GetORDER().ORDER_DETAIL.OBR.DiagnosticServSectID.Value = modality;
                     messageV24.GetORDER().ORDER_DETAIL.OBR.FillerField1.Value = _hl7PACS.idChiDinh.ToString();
-                    messageV24.GetORDER().ORDER_DETAIL.OBR.FillerField2.Value = supValue;
+                    messageV24.GetORDER().ORDER_DETAIL.OBR.FillerField2.Value = modality;
                     messageV24.GetORDER().ORDER_DETAIL.OBR.GetQuantityTiming(0).StartDateTime.Time.SetLongDateWithSecond(DateTime.Now);
                     //OBR.27.5 Độ ưu tiên của chỉ định: values in ("S","R","A","T"): Nếu OBR.27.5 = "S" thì đây là chỉ định được yêu cầu trước O(Y), nếu OBR.27.5 != "S" thì sẽ giải quyết chỉ định được yêu cầu trước A(X)
                     messageV24.GetORDER().ORDER_DETAIL.OBR.GetQuantityTiming(0).Priority.Value = _hl7PACS.doUuTien.ToString();
@@ -324,8 +324,8 @@ namespace TormeVia.SDK
                         {
                             client.Disconnect();
                         }
-                        _sendMessage++;
-                        Logging.Trace(string.Format("Send {0} success -- Time to send current message: {1}", _sendMessage, timer.Elapsed.ToString(@"m\:ss\.fff")));
+                        _sendCount++;
+                        Logging.Trace(string.Format("Send {0} success -- Time to send current message: {1}", _sendCount, timer.Elapsed.ToString(@"m\:ss\.fff")));
                         Logging.Debug("======================================================== CLose Connection to PACS success ========================================================\r\n");
                     }
                 };
@@ -341,7 +341,7 @@ namespace TormeVia.SDK
         }
 
         private bool _isSending = false;
-        private int _sendMessage = 0;
+        private int _sendCount = 0;
         private bool isConfirm = false;
 
         public Output SendOrderToSancy(HL7PACS hl7PACS, string host, int port)
@@ -661,9 +661,9 @@ namespace TormeVia.SDK
                     {
                         return "";
                     }
-                    if (i == 9999)
+                    if (_messageControlNumber == 9999)
                     {
-                        i = 0;
+                        _messageControlNumber = 0;
                     }
                     var parser = new PipeParser();
                     NHapi.Model.V231.Message.ORM_O01 messageV231 = (NHapi.Model.V231.Message.ORM_O01)parser.InstantiateMessage("ORM_O01", "2.3.1", false);
@@ -683,7 +683,7 @@ namespace TormeVia.SDK
                     messageV231.MSH.MessageType = new NHapi.Model.V231.Datatype.MSG(messageV2);
                     messageV231.MSH.MessageType.MessageType.Value = "ORM";
                     messageV231.MSH.MessageType.TriggerEvent.Value = "O01";
-                    messageV231.MSH.MessageControlID.Value = DateTime.Now.ToString("yyMMdd") + (++i).ToString().PadLeft(4, '0');
+                    messageV231.MSH.MessageControlID.Value = DateTime.Now.ToString("yyMMdd") + (++_messageControlNumber).ToString().PadLeft(4, '0');
                     messageV231.MSH.ProcessingID.ProcessingID.Value = "P";
                     messageV231.MSH.VersionID.VersionID.Value = "2.3.1";
                     //Thêm CountryCode đất nước
@@ -782,34 +782,34 @@ namespace TormeVia.SDK
                     messageV231.GetORDER().ORDER_DETAIL.OBR.PlacerField1.Value = _hl7PACS.idChiDinh.ToString();
                     //Mã khoa phòng chuyển sang 
                     messageV231.GetORDER().ORDER_DETAIL.OBR.FillerField1.Value = _hl7PACS.maKhoaPhong;
-                    string supValue = _hl7PACS.modality;
+                    string modality = _hl7PACS.modality;
 
                     //+ Trường DiagnosticServSectID: định danh loại thiết bị/ giao thức thực hiện dịch vụ (NM/CT/MR/US… hoặc mapping Service ID tuỳ đặc thù quy trình của bệnh viện)
-                    if (string.IsNullOrWhiteSpace(supValue))
+                    if (string.IsNullOrWhiteSpace(modality))
                     {
                         if (_hl7PACS.tenVienPhiChiDinh.ToLower().Contains("siêu âm"))
                         {
-                            supValue = "US";
+                            modality = "US";
                         }
                         else
                         if (_hl7PACS.tenVienPhiChiDinh.ToUpper().Contains("MRI") || _hl7PACS.tenVienPhiChiDinh.ToLower().Contains("cộng hưởng từ"))
                         {
-                            supValue = "MR";
+                            modality = "MR";
                         }
                         else
                         if (_hl7PACS.tenVienPhiChiDinh.ToLower().Contains("x quang"))
                         {
-                            supValue = "DX";
+                            modality = "DX";
                         }
                         else
                         if (_hl7PACS.tenVienPhiChiDinh.ToLower().Contains("ct scan") || _hl7PACS.tenVienPhiChiDinh.ToLower().Contains("clvt"))
                         {
-                            supValue = "CT";
+                            modality = "CT";
                         }
                     }
 
                     //end
-                    messageV231.GetORDER().ORDER_DETAIL.OBR.DiagnosticServSectID.Value = supValue;
+                    messageV231.GetORDER().ORDER_DETAIL.OBR.DiagnosticServSectID.Value = modality;
                     messageV231.GetORDER().ORDER_DETAIL.OBR.ResultStatus.Value = "F";//fix là F
                     var quantityTiming = new NHapi.Model.V231.Datatype.TQ(messageV2);
                     quantityTiming.Quantity.Quantity.Value = "1";
@@ -853,7 +853,7 @@ namespace TormeVia.SDK
                 return CreateRequest(_hl7PACS, orderStatus, orderControl);
             }
         }
-        private static int i = 0;
+        private static int _messageControlNumber = 0;
         private static void SplitHoTen(string HoVaTen, ref string Ho, ref string ChuLot, ref string Ten)
         {
             Ho = "";
