@@ -144,7 +144,7 @@ namespace TormeVia.SDK
                                     [CallerLineNumber] int lineNumber = 0,
                                     [CallerMemberName] string caller = null)
         {
-            LogError((object)s_Msg, s_Msg + "\n" + ex.ToString() + "\n" + ex.StackTrace, "", lineNumber, caller);
+            LogError(s_Msg, s_Msg + "\n" + ex.ToString() + "\n" + ex.StackTrace, "", lineNumber, caller);
         }
 
         public static void LogError(Exception ex,

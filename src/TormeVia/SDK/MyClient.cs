@@ -110,7 +110,7 @@ namespace TormeVia.SDK
             {
                 //Get Socket from AsyncState
                 Socket remote = (Socket)iar.AsyncState;
-                int sent = remote.EndSend(iar);
+                remote.EndSend(iar);
             }
             catch (Exception ex)
             {

@@ -34,7 +34,7 @@ namespace TormeVia.SDK
                     messageV24.MSH.MessageType.TriggerEvent.Value = "O01";
                     messageV24.MSH.SendingApplication.NamespaceID.Value = _hl7PACS.tenPhanMemHIS;
                     messageV24.MSH.SendingFacility.NamespaceID.Value = _hl7PACS.tenCoSo;
-                    messageV24.MSH.ReceivingApplication.NamespaceID.Value = _hl7PACS.tenPhanMemPACS == "" ? "" : _hl7PACS.tenPhanMemPACS;
+                    messageV24.MSH.ReceivingApplication.NamespaceID.Value = _hl7PACS.tenPhanMemPACS;
                     messageV24.MSH.VersionID.VersionID.Value = "2.4";
                     messageV24.MSH.SequenceNumber.Value = _hl7PACS.idChiDinh.ToString();
                     //=========================> PATIENT- COMMON ORDER SEGMENT <========================= //
@@ -248,7 +248,6 @@ namespace TormeVia.SDK
                 }
                 else
                 {
-                    var sendSANCY = new SendSANCY();
                     Exception ex = new Exception("HL7PACS is null");
                     Logging.LogError(ex);
                 }
@@ -270,7 +269,7 @@ namespace TormeVia.SDK
                 {
                     client = new MyClient(pacsIpAddress, pacsPort);
                 }
-                else if (client != null)
+                else
                 {
                     if (client.IpAddress != pacsIpAddress || client.Port != pacsPort)
                     {
